@@ -181,7 +181,7 @@ namespace ArkX
             else if (p_Object.GetType() == typeof(AXDeadZone))
             {
                 AXDeadZone tDZ = (AXDeadZone)p_Object;
-                if (tDZ.m_Type == AXDeadZoneType.BallEater)
+                if (tDZ.m_Type == AXDeadZoneType.Normal)
                 {
                     if (tDZ.m_Owner != null)
                     {

@@ -485,7 +485,7 @@ namespace ArkX
             if (m_Status == AXObjectStatus.Normal)
             {
                 base.Draw(p_GT);
-                if (m_BonusDropped != null && m_ShowBonusDropped && m_BonusDropped.Type != AXBonusType.None)
+                if (m_BonusDropped != null && m_ShowBonusDropped && m_BonusDropped.Type != AXBonusType.none)
                 {
                     m_BonusDropped.SetCenter(GetCenter());
                     m_BonusDropped.Draw(p_GT);
@@ -556,7 +556,7 @@ namespace ArkX
                 {
                     if(m_BonusDropped == null)
                         _AXBonus = AXObject.m_Level.SelectRandBonus();
-                    else if(m_BonusDropped.Type != AXBonusType.None)
+                    else if(m_BonusDropped.Type != AXBonusType.none)
                         _AXBonus = new AXBonus(m_BonusDropped.Type);
                 }
 

@@ -485,7 +485,7 @@ namespace ArkX
             m_Overlay.LoadContent();
             m_PauseScreen.LoadContent();
 
-            AXAudio.Instance.StartPlay(SoundBank.Loop_02);
+            AXAudio.Instance.StartPlay(AXSoundEffect.Loop_02);
 
             // Puis les objets
             for (int X = 0; X < m_Objects.Count; X++)
@@ -723,7 +723,7 @@ namespace ArkX
         {
             foreach (AXBrick l_Brick in this.m_Blocs)
             {
-                if (l_Brick.m_Type == AXBlocType.Boss && l_Brick.m_Status == AXObjectStatus.Alive)
+                if (l_Brick.m_Type == AXBlocType.Boss && l_Brick.m_Status == AXObjectStatus.Normal)
                     return false;
             }
             return true;

@@ -210,7 +210,7 @@ namespace ArkX
 
                 if (AXObject.m_Game.IsMainControllerUsable == false)
                 {
-                    AXObject.m_Game.MainController = v_Type;
+                    AXObject.m_Game.MainController = (PlayerIndex)v_Type;
                     // The first controller to press A becomes the main one only if IsConnected
                     // agrees; until then the save is not loaded and the cursor stays off.
                     AXObject.m_Game.IsMainControllerUsable = AXPlayer.IsConnected(AXObject.m_Game.MainController);
@@ -242,7 +242,7 @@ namespace ArkX
             v_Type = AXController.WhoPressedXButton();
             if (v_Type != AXControllerType.NoOne && Guide.IsTrialMode)
             {
-                PlayerIndex v_Idx = v_Type;
+                PlayerIndex v_Idx = (PlayerIndex)v_Type;
                 if (AXHelper.CanBuyGame(v_Idx))
                 {
                     Guide.ShowMarketplace(v_Idx);

@@ -12,7 +12,7 @@ namespace ArkX
 		public static GraphicsDeviceManager m_GfxMgr = null;
 		public static AXLevel m_Level = null;
 		public static AXGame m_Game = null;
-		public AXObjectStatus m_Status = AXObjectStatus.ALIVE;
+		public AXObjectStatus m_Status = AXObjectStatus.Normal;
 
 		public static void SetManagers(ContentManager p_Content, GraphicsDeviceManager p_Gfx)
 		{
@@ -466,9 +466,9 @@ namespace ArkX
 
 		public bool Collide(AXSprite p_Sprite)
 		{
-			if (m_Status != AXObjectStatus.ALIVE)
+			if (m_Status != AXObjectStatus.Normal)
 				return false;
-			if (p_Sprite.m_Status != AXObjectStatus.ALIVE)
+			if (p_Sprite.m_Status != AXObjectStatus.Normal)
 				return false;
 
 			if (!Position.Intersects(p_Sprite.Position))

@@ -154,7 +154,7 @@ namespace ArkX
                     // Only push-bloc zones score; for each one, every push bloc lying inside adds
                     // one point to the owner for PushBlocIn and takes one away for the other
                     // kinds.
-                    if (v_Zone.m_Type != AXDeadZoneType.Simple)
+                    if (v_Zone.m_Type != AXDeadZoneType.Normal)
                     {
                         foreach (AXBrick v_Bloc in AXObject.m_Level.m_Blocs)
                         {

@@ -301,10 +301,10 @@ namespace ArkX
                     // slot or ApplyBonus owns this object.
                     m_Status = AXObjectStatus.Dead;
                 }
-            // Only the outer dead zone removes a bonus, and a flying bonus is never removed by it,
+            // Only a Normal dead zone removes a bonus, and a flying bonus is never removed by it,
             // so it can cross the playfield edge on its way to a pad.
             if (p_Object.GetType() == typeof(AXDeadZone))
-                if (!m_Flying && ((AXDeadZone)p_Object).m_Type == AXDeadZoneType.outer)
+                if (!m_Flying && ((AXDeadZone)p_Object).m_Type == AXDeadZoneType.Normal)
                     if (Collide(p_Object))
                         m_Status = AXObjectStatus.Dead;
             // This always returns false, even after a pickup.
@@ -572,6 +572,9 @@ namespace ArkX
         public static string BlocBroken = "ploop";
         public static string BlocHit = "scissors";
         public static string CannotBuy = "ball2boss";
+        // A level's opening music: the empty name makes AXAudio.StartPlay pick a random bg_NNN
+        // soundtrack.
+        public static string Loop_02 = "";
     }
     
     public class AXAudio
