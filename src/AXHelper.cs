@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Xml;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
@@ -296,13 +297,21 @@ namespace ArkX
 
         #region Debug
 
+        /// <summary>
+        /// Makes the program's own folder the working folder, so the params and level files are
+        /// found wherever the program is started from.
+        /// </summary>
         public static void SetCWD()
         {
+            Directory.SetCurrentDirectory(GetBinPath());
         }
 
+        /// <summary>
+        /// The program's folder, ending with a separator.
+        /// </summary>
         public static string GetBinPath()
         {
-            return "";
+            return AppContext.BaseDirectory;
         }
 
         public static void StartTrace()
@@ -310,8 +319,12 @@ namespace ArkX
             TraceInfo("-------------------------------- Starting ArkX");
         }
 
+        /// <summary>
+        /// Appends the message, as a line, to trace.html in the working folder.
+        /// </summary>
         public static void Trace(string p_Msg)
         {
+            File.AppendAllText("trace.html", p_Msg + Environment.NewLine);
         }
 
         public static void TraceError(string p_Msg)

@@ -113,7 +113,7 @@ namespace ArkX
             if (p_FileName == "")
                 p_FileName = "current.xml";
 
-            p_FileName = "content\\levels\\" + p_FileName;
+            p_FileName = System.IO.Path.Combine("content", "levels", p_FileName);
             try
             {
                 l_Doc.Load(p_FileName);
@@ -167,7 +167,7 @@ namespace ArkX
             }
 
             // The level number is the last three characters of the file name without ".xml", so
-            // "content\levels\level012.xml" gives "012" and then 12. The name needs at least three
+            // "content/levels/level012.xml" gives "012" and then 12. The name needs at least three
             // characters before ".xml", or Substring throws.
             l_Type = p_FileName.Replace(".xml", "");
             l_Type = l_Type.Substring(l_Type.Length - 3, 3);

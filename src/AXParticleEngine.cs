@@ -56,8 +56,20 @@ namespace ArkX
             m_Particles.Add(v_Part);
         }
         //=================================================
+        /// <summary>
+        /// The reverse of EmitBomb: a burst the size of a default explosion whose particles start
+        /// where the outward ones would end and gather onto the centre as their life runs out.
+        /// </summary>
         public void EmitInvBomb(Vector2 p_Center)
         {
+            int v_First = m_Particles.Count;
+            EmitBomb(p_Center, AXParams.Params.ExplosionRadius >> 3);
+            for (int i = v_First; i < m_Particles.Count; i++)
+            {
+                AXParticle v_Part = m_Particles[i];
+                v_Part.Translate(v_Part.m_SpeedVect * (v_Part.m_Life - 1));
+                v_Part.m_SpeedVect = -v_Part.m_SpeedVect;
+            }
         }
         //===================================================
         public void Clear()
