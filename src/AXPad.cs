@@ -218,11 +218,10 @@ namespace ArkX
             // Create a new ball
             AXBall tBall = new AXBall();
             tBall.SetOwnerPad(this);
-            // Bonuses are applied after the ball is taped... no: before m_IsTaped is set, so a
-            // tape_pad bonus may already add it to m_TapedBalls, and the Add below then adds it a
-            // second time.
-            ApplyBonusesToBall(tBall);
+            // The ball is taped before the bonuses are applied, so a tape_pad bonus does not add
+            // it to m_TapedBalls a second time.
             tBall.m_IsTaped = true;
+            ApplyBonusesToBall(tBall);
             m_TapedBalls.Add(tBall);
             m_Level.AddBall(tBall);
             m_Owner.Lifes--;

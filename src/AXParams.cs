@@ -132,13 +132,9 @@ namespace ArkX
             get { return GetParamAsInt("tape_duration", 10);}
         }
 
-        /// <summary>
-        /// Reads the same key as TapeDuration with a different default, so setting "tape_duration"
-        /// changes both values.
-        /// </summary>
         public int InvertDuration
         {
-            get { return GetParamAsInt("tape_duration", 8);}
+            get { return GetParamAsInt("invert_duration", 8);}
         }
 
         public double ShotsInterval

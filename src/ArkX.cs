@@ -524,6 +524,7 @@ namespace ArkX
 
             for (int i =0;i<m_SortedList.Count;i++)
             {
+                v.X = 810;
                 v.Y += 40;
                 var player = m_SortedList[i];
                 m_Sprite.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None, m_Transform);
@@ -539,8 +540,8 @@ namespace ArkX
                 m_Ball.Draw(p_GT);
                 v.Y += 50;
 
-                // Each player's bonus icons are laid out to the right, 30 px apart. v.X is not
-                // reset for the next player, so the following rows start further right.
+                // Each player's bonus icons are laid out to the right, 30 px apart; the next
+                // player's row starts again at the panel's left edge.
                 foreach (var b in player.Bonuses)
                 {
                     b.m_Position.Y = (int)v.Y;
