@@ -1,4 +1,9 @@
 using System.Collections;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
 using Xunit;
 
 namespace ArkX.Tests
@@ -22,6 +27,53 @@ namespace ArkX.Tests
             // A second LoadContent would add the shop items and level buttons again.
             Assert.Equal(9, Play.Field<IList>(game.m_Shop, "m_List").Count);
             Assert.Equal(40, Play.Field<IList>(game.m_SingleWelcome, "m_Btns").Count);
+        }
+    
+        [Fact]
+        public void ALevelFileArgumentSkipsTheSplashAndPlaysThatLevelWithOnePlayer()
+        {
+            AXGame game = Play.Start("single_002.xml");
+            game.Tick();
+            Assert.Equal(AXGameState.PlayingDebugLevel, game.GameState);
+            Assert.Equal(AXControllerType.Mouse, Assert.Single(game.m_Players.m_Players).Controller.m_CType);
+            Assert.Equal(-1, AXObject.m_Level.m_ID);
+            Assert.Equal(4, AXObject.m_Level.m_Blocs.Count);
+            string trace = File.ReadAllText("trace.html");
+            Assert.Contains("Starting ArkX", trace);
+            Assert.Contains("startlevel : single_002.xml", trace);
+            Assert.DoesNotContain("color=red", trace);
+
+            // The mouse player reads no pad, so the level stays paused; once it is cleared, the
+            // results lead out of the program.
+            AXObject.m_Level.TestLevelCleared();
+            Assert.Equal(AXGameState.LevelCleared, game.GameState);
+            Play.Frames(game, 45);
+            Play.Press(game, PlayerIndex.One, Buttons.A);
+            Assert.Equal(AXGameState.Exiting, game.GameState);
+            game.Tick();
+            Assert.True(Task.Run(game.Run).Wait(2000));
+        }
+
+        [Fact]
+        public void EveryShippedLevelLoadsAndPlaysWithItsPlayers()
+        {
+            string[] files = Directory.GetFiles(Path.Combine("content", "levels"), "*.xml").Select(Path.GetFileName).ToArray();
+            AXParams counts = new AXParams();
+            counts.LoadFromFile("arkx_params.xml");
+            Assert.Equal(counts.SingleLevelsCount, files.Count(f => f.StartsWith("single_")));
+            Assert.Equal(counts.MultiLevelsCount2P, files.Count(f => f.StartsWith("multi2_")));
+            Assert.Equal(counts.MultiLevelsCount3P, files.Count(f => f.StartsWith("multi3_")));
+            Assert.Equal(counts.MultiLevelsCount4P, files.Count(f => f.StartsWith("multi4_")));
+            foreach (string file in files)
+            {
+                int players = file.StartsWith("multi") ? file[5] - '0' : 1;
+                AXGame game = Play.Level(file, new[] { PlayerIndex.One, PlayerIndex.Two, PlayerIndex.Three, PlayerIndex.Four }.Take(players).ToArray());
+                Play.Frames(game, 60);
+                Assert.True(game.GameState == AXGameState.PlayingSingle || game.GameState == AXGameState.PlayingMulti, file);
+                Assert.Equal(players, AXObject.m_Level.m_Pads.Count);
+                Assert.NotEmpty(AXObject.m_Level.m_Balls);
+                Assert.DoesNotContain("color=red", File.ReadAllText("trace.html"));
+            }
         }
     }
 }
