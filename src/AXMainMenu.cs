@@ -288,7 +288,8 @@ namespace ArkX
                     case -1: if (m_Selected.m_Prev != null) v_Sel = m_Selected.m_Prev; break;
                     case 0: break;
                     case 1: if (m_Selected.m_Next != null) v_Sel = m_Selected.m_Next; break;
-                    case 2: AXObject.m_Game.SetGameState(m_Selected.GameState, m_Selected.TargetFrame); break;
+                    // Only a highlighted button opens, so a locked Multiplayer stays shut.
+                    case 2: if (m_Selected.m_Selected) AXObject.m_Game.SetGameState(m_Selected.GameState, m_Selected.TargetFrame); break;
                 }
             }
             if (v_Sel != m_Selected)
