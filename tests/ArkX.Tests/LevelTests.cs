@@ -9,14 +9,6 @@ namespace ArkX.Tests
 {
     public class LevelTests
     {
-        /// <summary>Runs frames until the condition holds, at most p_Max of them.</summary>
-        static void Until(AXGame p_Game, System.Func<bool> p_Done, int p_Max = 2000)
-        {
-            for (int i = 0; i < p_Max && !p_Done(); i++)
-                p_Game.Tick();
-            Assert.True(p_Done());
-        }
-
         [Fact]
         public void ABallLaunchedFromThePadBreaksTheBricksAndClearsLevelOne()
         {
@@ -62,9 +54,9 @@ namespace ArkX.Tests
             Assert.Equal(1, player.Lifes);
             Assert.Equal(2, player.Points);
 
-            Until(game, () => player.Score > 0);
+            Play.Until(game, () => player.Score > 0);
             Assert.Equal(10, player.Score);
-            Until(game, () => game.GameState != AXGameState.PlayingSingle);
+            Play.Until(game, () => game.GameState != AXGameState.PlayingSingle);
             Assert.Equal(AXGameState.LevelCleared, game.GameState);
         }
 
@@ -76,7 +68,7 @@ namespace ArkX.Tests
             player.Lifes = 0;
             Play.Press(game, PlayerIndex.One, Buttons.A);
             Play.Pad(PlayerIndex.One, 0, 1);
-            Until(game, () => game.GameState != AXGameState.PlayingSingle);
+            Play.Until(game, () => game.GameState != AXGameState.PlayingSingle);
             Assert.Equal(AXGameState.LevelLost, game.GameState);
             Assert.Equal(1, AXObject.m_Level.m_LossCount);
             Assert.Equal("Game Over", game.m_Results.m_Title);
@@ -110,7 +102,7 @@ namespace ArkX.Tests
         {
             AXGame game = Play.Level("single_001.xml", PlayerIndex.One);
             AXObject.m_Level.m_Pads[0].ApplyBonus(new AXBonus(AXBonusType.level_cleared));
-            Until(game, () => game.GameState != AXGameState.PlayingSingle);
+            Play.Until(game, () => game.GameState != AXGameState.PlayingSingle);
             Assert.Equal(AXGameState.LevelCleared, game.GameState);
             // Over three quarters of the time left and no ball lost: the best rank, 0.
             Assert.Equal(0, game.m_Save.GetOrCreateLevelInfo(1).m_BestRank);
@@ -177,7 +169,7 @@ namespace ArkX.Tests
             Play.Frames(game, 6);
             Play.Press(game, PlayerIndex.One, Buttons.A);
             first.Lifes = second.Lifes = 0;
-            Until(game, () => game.GameState != AXGameState.PlayingMulti);
+            Play.Until(game, () => game.GameState != AXGameState.PlayingMulti);
             Assert.Equal(2, first.Points);
             Assert.Equal(0, second.Points);
             Assert.Equal(AXGameState.ResultsMulti, game.GameState);
@@ -230,7 +222,7 @@ namespace ArkX.Tests
             Assert.True(Play.Field<Cue>(AXAudio.Instance, "m_Music").IsPlaying);
 
             Play.Press(game, PlayerIndex.One, Buttons.A);
-            Until(game, () => game.m_Players.Get(0).Score > 0);
+            Play.Until(game, () => game.m_Players.Get(0).Score > 0);
             Assert.Equal(AXSoundEffect.BlocBroken, Play.Field<Cue>(AXAudio.Instance, "m_Effect").Name);
         }
     }
