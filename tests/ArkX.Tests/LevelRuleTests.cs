@@ -50,9 +50,18 @@ namespace ArkX.Tests
             Assert.False(own.Damage(1, Level.m_Pads[0], null));
             Play.Frames(game, 312);
             Assert.Equal(AXObjectStatus.Regenerating, own.m_Status);
+            var particles = Play.Field<System.Collections.Generic.List<AXParticle>>(Level.m_ParticleEngine, "m_Particles");
+            int before = particles.Count;
             game.Tick();
             Assert.Equal(AXObjectStatus.Normal, own.m_Status);
             Assert.Equal(1, own.m_Life);
+
+            // A burst of particles gathers onto the brick as it comes back.
+            Assert.Equal(before + 16, particles.Count);
+            Func<float> spread = () => particles.Skip(before).Sum(p => (new Vector2(p.m_Position.X, p.m_Position.Y) - own.GetCenter()).Length());
+            float start = spread();
+            Play.Frames(game, 20);
+            Assert.True(spread() < start);
         }
 
         [Fact]

@@ -123,10 +123,18 @@ namespace ArkX.Tests
         {
             AXGame game = Play.TakeControl();
             game.m_Save.UnlockCode("mplayers");
-            game.DispMainMenu();
-            Play.Frames(game, 110);
-            Play.Open(game, "m_BtnMulti");
-            Play.Frames(game, 45);
+            System.Action openLobby = () =>
+            {
+                game.DispMainMenu();
+                Play.Frames(game, 110);
+                Play.Open(game, "m_BtnMulti");
+                Play.Frames(game, 45);
+            };
+            openLobby();
+            Play.Press(game, PlayerIndex.One, Buttons.Back);
+            Assert.Equal(AXGameState.MainMenu, game.GameState);
+
+            openLobby();
             Play.Press(game, PlayerIndex.One, Buttons.Start);
             Assert.Equal(AXGameState.StartMulti, game.GameState);
 
@@ -142,13 +150,6 @@ namespace ArkX.Tests
             Assert.Equal(AXGameState.PlayingMulti, game.GameState);
             Assert.Equal(AXLevelType.Battle, AXObject.m_Level.m_LevelType);
             Assert.Equal(2, AXObject.m_Level.m_Pads.Count);
-
-            game.DispMainMenu();
-            Play.Frames(game, 110);
-            Play.Open(game, "m_BtnMulti");
-            Play.Frames(game, 45);
-            Play.Press(game, PlayerIndex.One, Buttons.Back);
-            Assert.Equal(AXGameState.MainMenu, game.GameState);
         }
 
         [Fact]

@@ -145,7 +145,7 @@ namespace ArkX.Tests
         }
 
         [Fact]
-        public void ExitSavesAndEndsTheGameLoop()
+        public async Task ExitSavesAndEndsTheGameLoop()
         {
             AXGame game = Play.ToMainMenu();
             Guide.SimulateTrialMode = false;
@@ -155,7 +155,8 @@ namespace ArkX.Tests
             Play.Open(game, "m_BtnExit");
             game.Tick();
             Assert.Contains("<m_Credits>1234</m_Credits>", File.ReadAllText(Path.Combine("SavedGames", "ArkX", "savegame.xml")));
-            Assert.True(Task.Run(game.Run).Wait(2000));
+            Task run = Task.Run(game.Run);
+            Assert.Same(run, await Task.WhenAny(run, Task.Delay(2000)));
         }
 
         [Fact]

@@ -30,7 +30,7 @@ namespace ArkX.Tests
         }
     
         [Fact]
-        public void ALevelFileArgumentSkipsTheSplashAndPlaysThatLevelWithOnePlayer()
+        public async Task ALevelFileArgumentSkipsTheSplashAndPlaysThatLevelWithOnePlayer()
         {
             AXGame game = Play.Start("single_002.xml");
             game.Tick();
@@ -51,7 +51,8 @@ namespace ArkX.Tests
             Play.Press(game, PlayerIndex.One, Buttons.A);
             Assert.Equal(AXGameState.Exiting, game.GameState);
             game.Tick();
-            Assert.True(Task.Run(game.Run).Wait(2000));
+            Task run = Task.Run(game.Run);
+            Assert.Same(run, await Task.WhenAny(run, Task.Delay(2000)));
         }
 
         [Fact]
