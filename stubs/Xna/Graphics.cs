@@ -156,14 +156,12 @@ namespace Microsoft.Xna.Framework.Graphics
         public bool DepthBufferWriteEnable { get; set; }
     }
 
+    /// <summary>The sampler slots: with no renderer, a texture set here is not used.</summary>
     public class TextureCollection
     {
-        private readonly Dictionary<int, Texture> m_Slots = new Dictionary<int, Texture>();
-
         public Texture this[int index]
         {
-            get { Texture t; return m_Slots.TryGetValue(index, out t) ? t : null; }
-            set { m_Slots[index] = value; }
+            set { }
         }
     }
 
