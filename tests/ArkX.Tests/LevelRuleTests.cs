@@ -232,13 +232,13 @@ namespace ArkX.Tests
             AXGame game = Play.Level("multi2_001.xml", PlayerIndex.One, PlayerIndex.Two);
             AXPlayer first = game.m_Players.Get(0), second = game.m_Players.Get(1);
             AXDeadZone firstZone = Level.m_DeadZones[0], secondZone = Level.m_DeadZones[1];
-            Func<AXPlayer, AXDeadZone, AXBall> drop = (owner, zone) =>
+            Action<AXPlayer, AXDeadZone> drop = (owner, zone) =>
             {
                 AXBall b = new AXBall();
                 b.m_Owner = owner;
                 b.SetCenter(zone.GetCenter());
-                Assert.False(b.TestCollide(zone, null) && b.m_Status != AXObjectStatus.Dead);
-                return b;
+                b.TestCollide(zone, null);
+                Assert.Equal(AXObjectStatus.Dead, b.m_Status);
             };
             drop(first, secondZone);
             Assert.Equal(1, first.Points);
@@ -250,8 +250,7 @@ namespace ArkX.Tests
 
             Level.m_Pads[1].ApplyBonus(new AXBonus(AXBonusType.life_saver));
             int lifes = second.Lifes;
-            AXBall saved = drop(first, secondZone);
-            Assert.Equal(AXObjectStatus.Dead, saved.m_Status);
+            drop(first, secondZone);
             Assert.Equal(lifes + 1, second.Lifes);
             Assert.Equal(0, first.Points);
             Assert.Equal(3, Level.m_LossCount);
