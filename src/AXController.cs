@@ -73,10 +73,8 @@ namespace ArkX {
 				LBtn = ks.IsKeyDown ( Keys.A );
 				RBtn = ks.IsKeyDown ( Keys.P );
 			}else{
-				// Pad1..Pad4 are cast straight to PlayerIndex, so their enum values must line up
-				// with PlayerIndex.One..Four. Mouse takes this branch too and is read as whatever
-				// pad its value maps to.
-				GamePadState gs = GamePad.GetState ( (PlayerIndex)m_CType );
+				// Pad1..Pad4 read their own pads; Mouse takes this branch too and reads pad one.
+				GetPadState ( out GamePadState gs );
 				this.IsConnected = gs.IsConnected;
 
 				// A disconnected pad keeps its last button and delta values, since nothing is

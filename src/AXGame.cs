@@ -200,7 +200,7 @@ namespace ArkX
                     m_MainMenu.Update(gameTime);
                     break;
                 case AXGameState.LoadingDebugLevel:
-                    // Debug levels always run with one mouse-controlled player and level id -1.
+                    // Debug levels always run with one Mouse player, steered with pad one, and level id -1.
                     m_Players.AddPlayer(AXControllerType.Mouse);
                     level.LoadLevel(StartLevel, -1);
                     level.LoadContent();

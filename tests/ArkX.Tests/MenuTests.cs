@@ -251,10 +251,6 @@ namespace ArkX.Tests
             Assert.True(third.IsConnected && third.YBtn && third.LBtn && !third.RBtn && !third.ABtn);
             Assert.Equal(5, third.DX);
             Assert.Equal(10, third.DY);
-
-            AXController mouse = new AXController();
-            mouse.Update();
-            Assert.False(mouse.IsConnected);
         }
 
         [Fact]

@@ -43,10 +43,20 @@ namespace ArkX.Tests
             Assert.Contains("startlevel : single_002.xml", trace);
             Assert.DoesNotContain("color=red", trace);
 
-            // The mouse player reads no pad, so the level stays paused; once it is cleared, the
-            // results lead out of the program.
-            AXObject.m_Level.TestLevelCleared();
+            // Pad one steers the level's player: after the countdown, A releases the ball and the
+            // stick keeps the pad under it until every brick is broken.
+            Play.Pad(PlayerIndex.One);
+            Play.Frames(game, 189);
+            Play.Press(game, PlayerIndex.One, Buttons.A);
+            AXPad pad = AXObject.m_Level.m_Pads[0];
+            Play.Until(game, () =>
+            {
+                float x = AXObject.m_Level.m_Balls.Count > 0 ? AXObject.m_Level.m_Balls[0].GetCenter().X : pad.GetCenter().X;
+                Play.Pad(PlayerIndex.One, 0, System.Math.Clamp((x - pad.GetCenter().X) / 10, -1, 1));
+                return game.GameState != AXGameState.PlayingDebugLevel;
+            }, 20000);
             Assert.Equal(AXGameState.LevelCleared, game.GameState);
+            Play.Pad(PlayerIndex.One);
             Play.Frames(game, 45);
             Play.Press(game, PlayerIndex.One, Buttons.A);
             Assert.Equal(AXGameState.Exiting, game.GameState);
