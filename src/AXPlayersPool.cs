@@ -85,21 +85,21 @@ using Microsoft.Xna.Framework.Input;
                 case AXControllerType.Pad2:
                         if (Gamer.SignedInGamers.Count >= 2)
                         {
-                            gamer = Gamer.SignedInGamers[1];
+                            gamer = Gamer.SignedInGamers[PlayerIndex.Two];
                         }
                         break;
 
                 case AXControllerType.Pad3:
                         if (Gamer.SignedInGamers.Count >= 3)
                         {
-                            gamer = Gamer.SignedInGamers[2];
+                            gamer = Gamer.SignedInGamers[PlayerIndex.Three];
                         }
                         break;
 
                 case AXControllerType.Pad4:
                         if (Gamer.SignedInGamers.Count >= 4)
                         {
-                            gamer = Gamer.SignedInGamers[3];
+                            gamer = Gamer.SignedInGamers[PlayerIndex.Four];
                         }
                         break;
 

@@ -138,9 +138,12 @@ namespace ArkX.Tests
             Play.Press(game, PlayerIndex.One, Buttons.Start);
             Assert.Equal(AXGameState.StartMulti, game.GameState);
 
+            // Pad 1 is unplugged: each pad that joins still carries its own pad's profile name.
+            GamePad.SetState(PlayerIndex.One, new GamePadState());
             Play.Press(game, PlayerIndex.Three, Buttons.A);
             Play.Press(game, PlayerIndex.Two, Buttons.A);
             Assert.Equal(3, game.m_Players.Count);
+            Assert.Equal(new[] { "Player 3", "Player 2" }, game.m_Players.m_Players.Skip(1).Select(p => p.Name));
             Play.Press(game, PlayerIndex.Three, Buttons.B);
             Assert.Equal(new[] { AXControllerType.Pad1, AXControllerType.Pad2 }, game.m_Players.m_Players.Select(p => p.Controller.m_CType));
 
