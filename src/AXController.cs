@@ -74,7 +74,8 @@ namespace ArkX {
 				RBtn = ks.IsKeyDown ( Keys.P );
 			}else{
 				// Pad1..Pad4 read their own pads; Mouse takes this branch too and reads pad one.
-				GetPadState ( out GamePadState gs );
+				GamePadState gs;
+				GetPadState ( out gs );
 				this.IsConnected = gs.IsConnected;
 
 				// A disconnected pad keeps its last button and delta values, since nothing is
