@@ -35,6 +35,7 @@ namespace ArkX {
 
 		public void SetType ( AXControllerType p_Type ) {
 			m_CType = p_Type;
+			PrevX = X; PrevY = Y; PrevAltX = AltX; PrevAltY = AltY;
 		}
 
 		public void Update ( ) {
@@ -49,17 +50,17 @@ namespace ArkX {
 				// opposite keys do not cancel out: the later check wins.
 				DX = DY = DAltY = DAltX = 0;
 
-				// Right is positive and Up is positive here, while the pad branch subtracts stick
-				// Y, so the two sources move Y in opposite directions for "up".
+				// Right is positive and Up is negative here, as the pad branch subtracts stick Y, so
+				// both sources move Y the same way for "up".
 				if ( ks.IsKeyDown ( Keys.Right ) ) { DX = (Int32)AXParams.Params.KeyboardAmplifier; }
 				if ( ks.IsKeyDown ( Keys.Left ) ) { DX = -(Int32)AXParams.Params.KeyboardAmplifier; }
-				if ( ks.IsKeyDown ( Keys.Up ) ) { DY = (Int32)AXParams.Params.KeyboardAmplifier; }
-				if ( ks.IsKeyDown ( Keys.Down ) ) { DY = -(Int32)AXParams.Params.KeyboardAmplifier; }
+				if ( ks.IsKeyDown ( Keys.Up ) ) { DY = -(Int32)AXParams.Params.KeyboardAmplifier; }
+				if ( ks.IsKeyDown ( Keys.Down ) ) { DY = (Int32)AXParams.Params.KeyboardAmplifier; }
 
 				if ( ks.IsKeyDown ( Keys.D ) ) { DAltX = (Int32)AXParams.Params.KeyboardAmplifier; }
 				if ( ks.IsKeyDown ( Keys.Q ) ) { DAltX = -(Int32)AXParams.Params.KeyboardAmplifier; }
-				if ( ks.IsKeyDown ( Keys.Z ) ) { DAltY = (Int32)AXParams.Params.KeyboardAmplifier; }
-				if ( ks.IsKeyDown ( Keys.S ) ) { DAltY = -(Int32)AXParams.Params.KeyboardAmplifier; }
+				if ( ks.IsKeyDown ( Keys.Z ) ) { DAltY = -(Int32)AXParams.Params.KeyboardAmplifier; }
+				if ( ks.IsKeyDown ( Keys.S ) ) { DAltY = (Int32)AXParams.Params.KeyboardAmplifier; }
 
 				X += DX; Y += DY; 
 				AltX += DAltX; AltY += DAltY; 
@@ -78,8 +79,7 @@ namespace ArkX {
 				GetPadState ( out gs );
 				this.IsConnected = gs.IsConnected;
 
-				// A disconnected pad keeps its last button and delta values, since nothing is
-				// cleared here.
+				// A disconnected pad reads as released: no button held and no movement.
 				if ( gs.IsConnected ) {
 					ABtn = gs.Buttons.A == ButtonState.Pressed;
 					BBtn = gs.Buttons.B == ButtonState.Pressed;
@@ -109,6 +109,9 @@ namespace ArkX {
 					PrevY = Y;
 					PrevAltX = AltX;
 					PrevAltY = AltY;
+				}else{
+					ABtn = BBtn = XBtn = YBtn = LBtn = RBtn = StartBtn = BackBtn = false;
+					DX = DY = DAltY = DAltX = 0;
 				}
 			}
 		}
@@ -412,10 +415,10 @@ namespace ArkX {
 		}
 
 		/// <summary>
-		/// Rectangle takes width and height, not a max corner, so Min=10, Max=100 spans 10 to 110.
+		/// Rectangle takes width and height, not a max corner, so Min=10, Max=100 spans 10 to 100.
 		/// </summary>
 		public void SetRange(int Min, int Max){
-			m_Bounds = new Rectangle( Min, Min, Max, Max );
+			m_Bounds = new Rectangle( Min, Min, Max - Min, Max - Min );
 		}
 
 		/// <summary>
