@@ -87,6 +87,10 @@ namespace ArkX
             }
             catch (Exception e)
             {
+                // The failed dialog is dropped and the storage steps are free again.
+                AXHelper.TraceError("Error with the storage device: " + e.Message);
+                m_DlgResult = null;
+                m_State = AXSaveState.Idle;
                 return false;
             }
             return true;
@@ -107,9 +111,10 @@ namespace ArkX
 				// Open the file, creating it if necessary
 				if(File.Exists(filename))
 				{
-					FileStream inFile = File.Open(filename, FileMode.OpenOrCreate, FileAccess.Read);
+					FileStream inFile = null;
 					try
 					{					
+						inFile = File.Open(filename, FileMode.OpenOrCreate, FileAccess.Read);
 						// Read the data from the file
                         XmlSerializer serializer = new XmlSerializer(typeof(AXSavedData));
                         XmlReaderSettings settings = new XmlReaderSettings();
@@ -117,16 +122,17 @@ namespace ArkX
                         // in the save file.
                         settings.XmlResolver = null;
                         XmlReader reader = XmlReader.Create(inFile, settings);
-                        // A file that fails to read is logged and leaves m_Data as it was.
+                        // A file that fails to open or read is logged and leaves m_Data as it was.
                         m_Data = (AXSavedData)serializer.Deserialize(reader);
 					}
 					catch (Exception e)
 					{
 						AXHelper.TraceError("Error reading the savedgame: " + e.Message);
 					}
-					inFile.Close();
+					if(inFile != null) inFile.Close();
 				}
 				m_Container.Dispose();
+				m_Container = null;
 			}
 			m_State = AXSaveState.Idle ;
 		}
@@ -159,6 +165,7 @@ namespace ArkX
 			}
 			if(m_State != AXSaveState.Idle)return;
 
+			FileStream outFile = null;
 			try{
 				if(m_Storage != null)
 				{
@@ -171,18 +178,24 @@ namespace ArkX
 				m_State = AXSaveState.Saving;
 				string filename = Path.Combine(m_Container.Path, "savegame.xml");
 				// FileMode.Create truncates any existing save before writing.
-				FileStream outFile = File.Open(filename, FileMode.Create,FileAccess.ReadWrite);
+				outFile = File.Open(filename, FileMode.Create,FileAccess.ReadWrite);
                 XmlSerializer serializer = new XmlSerializer(typeof(AXSavedData));
                 serializer.Serialize(outFile, m_Data);
 				outFile.Close();
 				m_Container.Dispose();
+				m_Container = null;
 				m_State = AXSaveState.Idle;
 			}
 			catch(Exception e)
 			{
-				// On any failure the device is dropped and, if the main controller is signed in,
-				// the selector reopens; Update then retries the save.
+				// On any failure the file and container are closed, the device is dropped and, if
+				// the main controller is signed in, the selector reopens; Update then retries the
+				// save.
+				if(outFile != null) outFile.Close();
+				if(m_Container != null) m_Container.Dispose();
+				m_Container = null;
 				m_Storage = null;
+				m_State = AXSaveState.Idle;
 				try{
 					if(AXPlayer.IsConnected(AXObject.m_Game.MainController))
 					{
