@@ -144,8 +144,8 @@ namespace ArkX
             float v = 0.0f;
             try
             {
-                // Uses the current culture's number format; failure gives 0.
-                v = float.Parse(p_String);
+                // Data files write dot decimals whatever the culture; failure gives 0.
+                v = float.Parse(p_String, System.Globalization.CultureInfo.InvariantCulture);
             }
             catch (Exception e)
             {

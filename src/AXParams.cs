@@ -329,7 +329,7 @@ namespace ArkX
             if (tV == "") return p_Default;
             try
             {
-                v = double.Parse(tV);
+                v = double.Parse(tV, System.Globalization.CultureInfo.InvariantCulture);
             }
             catch (Exception)
             {
@@ -345,7 +345,7 @@ namespace ArkX
             if (tV == "") return p_Default;
             try
             {
-                v = float.Parse(tV);
+                v = float.Parse(tV, System.Globalization.CultureInfo.InvariantCulture);
             }
             catch (Exception)
             {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Xml;
 using Microsoft.Xna.Framework;
@@ -261,6 +262,23 @@ namespace ArkX.Tests
             Assert.True(AXHelper.GetAttribAsBool(doc.DocumentElement, "b"));
             Assert.False(AXHelper.GetAttribAsBool(doc.DocumentElement, "c"));
             Assert.False(AXHelper.GetAttribAsBool(doc.DocumentElement, "d"));
+
+            // Data files write dot decimals, also where the culture's decimal mark is a comma.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(new Vector2(2.4f, -4.5f), AXHelper.ParseVector2("(2.4, -4.5)"));
+                File.WriteAllText("culture_params.xml", "<params><param name=\"dash_value\" value=\"12.5\"/><param name=\"shots_interval\" value=\"0.5\"/></params>");
+                AXParams p = new AXParams();
+                p.LoadFromFile("culture_params.xml");
+                Assert.Equal(12.5f, p.DashValue);
+                Assert.Equal(0.5, p.ShotsInterval);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
     }
 }
