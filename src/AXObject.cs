@@ -302,10 +302,11 @@ namespace ArkX
 			if (m_UseTargetPosition)
 			{
 				// Steers toward the target while keeping the magnitude measured before the turn.
-				// Normalizing a zero vector, with the center already on the target, gives
-				// non-finite components.
+				// With the center already on the target, the zero vector is not normalized and the
+				// sprite stays there.
 				m_SpeedVect = m_TargetPosition - GetCenter();
-				m_SpeedVect.Normalize();
+				if (m_SpeedVect != Vector2.Zero)
+					m_SpeedVect.Normalize();
 				m_SpeedVect *= m_Speed;
 			}
 
@@ -450,13 +451,15 @@ namespace ArkX
 			}
 			else
 			{
-				m_Sprite.Begin(m_BlendMode, SpriteSortMode.Deferred, SaveStateMode.None, m_Transform);
-				m_Effect.Begin();
-				m_Effect.CurrentTechnique.Passes[0].Begin();
+				// Parameters are set before the pass begins, and Immediate mode sends the sprite
+				// while the pass is active.
 				m_Effect.Parameters["xTime"].SetValue(totalSeconds);
 				m_Effect.Parameters["xTileX"].SetValue(m_TileX);
 				m_Effect.Parameters["xTileY"].SetValue(m_TileY);
 				m_Effect.Parameters["xTint"].SetValue(m_FGColor.ToVector4());
+				m_Sprite.Begin(m_BlendMode, SpriteSortMode.Immediate, SaveStateMode.None, m_Transform);
+				m_Effect.Begin();
+				m_Effect.CurrentTechnique.Passes[0].Begin();
 				m_Sprite.Draw(m_Texture, Position, m_FGColor);
 				m_Sprite.End();
 				m_Effect.CurrentTechnique.Passes[0].End();
@@ -516,8 +519,8 @@ namespace ArkX
 		}
 
 		/// <summary>
-		/// Adds twice the speed's projection onto the normalized axis to the speed; a zero axis
-		/// cannot be normalized.
+		/// Takes twice the speed's projection onto the normalized axis off the speed, so the
+		/// component along the axis is negated; a zero axis cannot be normalized.
 		/// </summary>
 		public void ReflectSpeed(Vector2 p_Axis)
 		{
@@ -527,7 +530,7 @@ namespace ArkX
 			p_Axis.Normalize();
 			dot = Vector2.Dot(m_SpeedVect, p_Axis);
 			reflect = p_Axis * (dot * 2);
-			m_SpeedVect += reflect;
+			m_SpeedVect -= reflect;
 		}
 
 		public void SetSpeedDirection(Vector2 p_NormDir)

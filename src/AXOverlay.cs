@@ -54,7 +54,7 @@ namespace ArkX
         public override void Draw(GameTime p_GT)
         {
             float dark = m_DarkNess;
-            // Shade levels add fixed darkness on top, so the sum can go past 1.
+            // Shade levels add fixed darkness on top; the sum is capped at 1 (black).
             if (m_ShadeLevel == 1)
             {
                 dark += 0.1f;                               
@@ -63,6 +63,8 @@ namespace ArkX
             {
                 dark += 0.6f;                        
             }
+
+            if (dark > 1.0f) dark = 1.0f;
 
             // With no darkness nothing is drawn, text included.
             if (dark <= 0) return;

@@ -290,6 +290,16 @@ namespace ArkX.Tests
         }
 
         [Fact]
+        public void AFallingBrickOnItsTargetStaysThere()
+        {
+            AXGame game = Play.Level("single_012.xml", PlayerIndex.One);
+            AXBrick falling = Level.m_Blocs[0];
+            falling.SetCenter(falling.m_TargetPosition);
+            Play.Frames(game, 2);
+            Assert.Equal(falling.m_TargetPosition, falling.GetCenter());
+        }
+
+        [Fact]
         public void TheLevelIsLostWhenItsTimeRunsOut()
         {
             AXGame game = Play.Level("single_001.xml", PlayerIndex.One);
@@ -310,6 +320,13 @@ namespace ArkX.Tests
             Play.Frames(game, 100);
             Assert.Equal(0.0101f, overlay.m_DarkNess, 4);
             Assert.Equal(width - 1f, pad.m_Position.Z, 2);
+            // Paused in full darkness, the overlay stays black.
+            float dark = overlay.m_DarkNess;
+            overlay.m_DarkNess = 1f;
+            Play.Press(game, PlayerIndex.One, Buttons.Start);
+            game.Tick();
+            Assert.Equal(255, overlay.m_FGColor.A);
+            overlay.m_DarkNess = dark;
             width = pad.m_Position.Z;
             Level.m_Blocs[0].Damage(1, pad, null);
             Assert.Equal(0.0001f, overlay.m_DarkNess, 4);
