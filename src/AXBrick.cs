@@ -439,7 +439,7 @@ namespace ArkX
                 // flipped twice while still overlapping.
                 if (p_Ball.m_CollideVect.X != 0 && p_Ball.m_CollideVect.X * p_Ball.m_SpeedVect.X <= 0)
                     p_Ball.InvertXSpeed();
-                else if (p_Ball.m_SpeedVect.Y * p_Ball.m_CollideVect.Y <= 0)
+                else if (p_Ball.m_CollideVect.Y != 0 && p_Ball.m_SpeedVect.Y * p_Ball.m_CollideVect.Y <= 0)
                     p_Ball.InvertYSpeed();
 
                 p_Ball.Translate(p_Ball.m_CollideVect);

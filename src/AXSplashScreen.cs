@@ -45,7 +45,7 @@ namespace ArkX
             else if(m_CurFrame > m_FadeTime)
             {
                 // We are fading out
-                ShadeVal = ((float)m_FadeTime * 2) - ((float)m_CurFrame - 3);
+                ShadeVal = ((float)m_FadeTime * 2) - (float)m_CurFrame;
             }
             else
             {
