@@ -367,7 +367,7 @@ namespace ArkX
             return AXObject.m_GfxMgr.GraphicsDevice.Viewport.Height;
         }
 
-        public static Matrix GetSpriteTranform()
+        public static Matrix GetSpriteTransform()
         {
             return g_SpriteTransform;
         }

@@ -450,7 +450,7 @@ namespace ArkX
             m_BackGround.Draw(p_GT);
 
             // Draw all the shadows
-            AXObject.m_Game.m_ResMgr.m_SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None, AXHelper.GetSpriteTranform());
+            AXObject.m_Game.m_ResMgr.m_SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None, AXHelper.GetSpriteTransform());
             // Brick shadows are drawn in their own batch before any object, so they always lie
             // beneath the balls, pads and bricks.
             for (int X = 0; X < m_Blocs.Count; X++)

@@ -88,7 +88,7 @@ namespace ArkX
 
 		public AXSprite()
 		{
-			m_Transform = AXHelper.GetSpriteTranform();
+			m_Transform = AXHelper.GetSpriteTransform();
 			m_Sprite = m_Game.m_ResMgr.m_SpriteBatch;
 		}
 
