@@ -117,7 +117,7 @@ namespace ArkX
 
 
                 m_Level.m_ParticleEngine.EmitSingleParticle(tVect, 10).m_FGColor =
-                    new Color(m_FGColor.R, m_FGColor.G, m_FGColor.B, (Byte)200);
+                    new Color(m_FGColor.R, m_FGColor.G, m_FGColor.B, 200);
 
                 // A ball that touches no pad for BallsLife frames is removed, and the owner gets
                 // back the life it cost.

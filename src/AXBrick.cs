@@ -755,7 +755,7 @@ namespace ArkX
         {
             // The target Y swings sinusoidally around the centre by the amplitude, with angular
             // rate m_Speed per second. X creeps ten times the speed in the current direction.
-            Vector2 _NewPos = new Vector2(GetCenter().X, (float)Math.Sin((double)(p_GT.TotalGameTime.TotalMilliseconds * m_Speed )/ 1000));
+            Vector2 _NewPos = new Vector2(GetCenter().X, (float)Math.Sin(p_GT.TotalGameTime.TotalMilliseconds * m_Speed / 1000));
 
             _NewPos.Y *= m_Amplitude;
             _NewPos.Y += m_BehaviorCenter.Y;
@@ -769,7 +769,7 @@ namespace ArkX
 
         public void ApplySinUpDown(GameTime p_GT)
         {
-            Vector2 _NewPos = new Vector2((float)Math.Sin((double)(p_GT.TotalGameTime.TotalMilliseconds * m_Speed )/ 1000), GetCenter().Y);
+            Vector2 _NewPos = new Vector2((float)Math.Sin(p_GT.TotalGameTime.TotalMilliseconds * m_Speed / 1000), GetCenter().Y);
 
             _NewPos.X *= m_Amplitude;
             _NewPos.X += m_BehaviorCenter.X;

@@ -73,11 +73,11 @@ namespace ArkX
                 }
                 else
                 {
-                    if (((AXBrick)p_Object).Damage(AXParams.Params.BulletDamage, m_OwnerPad, null))
+                    if (BlocToDamage.Damage(AXParams.Params.BulletDamage, m_OwnerPad, null))
                     {
                         // Score only when Damage reports true, worth the block's starting life
                         // times the points per block.
-                        m_Owner.Score += ((AXBrick)p_Object).m_InitialLife * AXParams.Params.PointsPerBloc;
+                        m_Owner.Score += BlocToDamage.m_InitialLife * AXParams.Params.PointsPerBloc;
                     }
                 }
             }

@@ -496,9 +496,9 @@ namespace ArkX
 
             // The background and in-game UI start fully transparent and then fade over 30 steps,
             // the background to its own colour and the UI to white.
-            m_BackGround.m_FGColor = new Color((byte)0, (byte)0, (byte)0, (byte)0);
+            m_BackGround.m_FGColor = new Color(0, 0, 0, 0);
             m_BackGround.FadeTo(l_Color, 30);
-            m_InGameUI.m_FGColor = new Color((byte)0, (byte)0, (byte)0, (byte)0);
+            m_InGameUI.m_FGColor = new Color(0, 0, 0, 0);
             m_InGameUI.FadeTo(Color.White, 30);
 
             return true;

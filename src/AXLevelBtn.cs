@@ -67,11 +67,11 @@ namespace ArkX
             m_FGColor = Microsoft.Xna.Framework.Graphics.Color.DarkGray;
             if (!m_Available)
             {
-                m_FGColor = new Microsoft.Xna.Framework.Graphics.Color((byte)50, (byte)50, (byte)50,(byte)100);
+                m_FGColor = new Microsoft.Xna.Framework.Graphics.Color(50, 50, 50,100);
             }
             else if (m_Selected)
             {
-                m_FGColor = new Microsoft.Xna.Framework.Graphics.Color((byte)150, (byte)150, (byte)230);
+                m_FGColor = new Microsoft.Xna.Framework.Graphics.Color(150, 150, 230);
             }
 
         }
@@ -103,7 +103,7 @@ namespace ArkX
                 Microsoft.Xna.Framework.Graphics.Color RankColor;
                 Microsoft.Xna.Framework.Rectangle SrcRect, DestRect;
 
-                RankColor = new Microsoft.Xna.Framework.Graphics.Color((byte)255, (byte)255, (byte)255, (byte)200);
+                RankColor = new Microsoft.Xna.Framework.Graphics.Color(255, 255, 255, 200);
                 DestRect = new Microsoft.Xna.Framework.Rectangle(
                     this.Position.X + 40,
                     this.Position.Y + 29,

@@ -70,7 +70,7 @@ namespace ArkX
             // this is reached.
             float _Ratio = m_CurLife;
             _Ratio /= m_Life;
-            m_CurColor = new Color(m_FGColor.R, m_FGColor.G, m_FGColor.B, (byte)((float)m_FGColor.A * _Ratio));
+            m_CurColor = new Color(m_FGColor.R, m_FGColor.G, m_FGColor.B, (byte)(m_FGColor.A * _Ratio));
             m_CurPos = Position;
 
             base.Update(p_GT);

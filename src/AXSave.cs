@@ -265,7 +265,7 @@ namespace ArkX
                 li.m_LevelID = i + 1;
                 m_Data.m_LevelsList.Add(li);
             }
-            AXLevelInfo info = (AXLevelInfo)m_Data.m_LevelsList[p_LevelID - 1];
+            AXLevelInfo info = m_Data.m_LevelsList[p_LevelID - 1];
             return info;
         }
         #endregion

@@ -149,7 +149,7 @@ namespace ArkX
 
         public override void Draw(Microsoft.Xna.Framework.GameTime p_GT)
         {
-            Microsoft.Xna.Framework.Graphics.Color chapterTitlesColor = new Microsoft.Xna.Framework.Graphics.Color((byte)40, (byte)40, (byte)40);
+            Microsoft.Xna.Framework.Graphics.Color chapterTitlesColor = new Microsoft.Xna.Framework.Graphics.Color(40, 40, 40);
             // Chapter titles sit 100 pixels apart, matching the button row spacing.
             Microsoft.Xna.Framework.Vector2 chapterTitlesPos = new Microsoft.Xna.Framework.Vector2(this.m_OpenPosition.X + 20, this.m_OpenPosition.Y + 50);
 

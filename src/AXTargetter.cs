@@ -57,7 +57,7 @@ namespace ArkX
             m_Position.Z = 50;
             m_Position.W = 2;
             m_FileName = "single_pixel";
-            m_FGColor = new Microsoft.Xna.Framework.Graphics.Color((byte)255, (byte)255, (byte)255, (byte)200);
+            m_FGColor = new Microsoft.Xna.Framework.Graphics.Color(255, 255, 255, 200);
             return base.LoadContent();
         }
 
