@@ -55,8 +55,6 @@ namespace ArkX {
 			//Draw all the meshes
 			foreach ( ModelMesh l_Mesh in m_Model.Meshes ) {
 				foreach ( Effect l_Efct in l_Mesh.Effects ) {
-					Vector3 l_LightDirection = new Vector3 ( 0.5F, 0, -1 );
-					l_LightDirection.Normalize ( );
 					// Every effect on the model must declare these five parameters, or the indexer
 					// returns null and SetValue throws.
 					l_Efct.Parameters[ "xTime" ].SetValue ( Seconds );

@@ -786,7 +786,7 @@ namespace ArkX
             // The angle advances m_XmlSpeed/500 radians per update, counted in updates rather than
             // time. At speed 1, one turn takes about 3142 updates.
             double _CurAngle = m_BehaviorStep;
-            _CurAngle /= (1000 >> 1);
+            _CurAngle /= 500;
             _CurAngle *= m_XmlSpeed;
 
             Vector2 _NewPos = new Vector2((float)Math.Cos(_CurAngle), (float)Math.Sin(_CurAngle));

@@ -208,13 +208,12 @@ namespace ArkX
             if (p_Col[0] == '#')
             {
                 p_Col = p_Col.TrimStart(new char[] { '#' });
-                int i = 0;
-                i = ParseHex(p_Col);
+                int i = ParseHex(p_Col);
                 // Six or fewer hex digits get full alpha by setting the top byte to 0xFF, so
                 // "#FF0000" is opaque red. Eight digits are read as AARRGGBB.
                 if (p_Col.Length <= 6)
                 {
-                    i |= -16777216;
+                    i |= unchecked((int)0xFF000000);
                 }
                 // Alpha is taken from the top byte, so "#80FF0000" gives alpha 0x80.
                 return new Color((byte)((i & 0xFF0000) >> 16), (byte)((i & 0x00FF00) >> 8), (byte)(i & 0x0000FF), (byte)(i >> 24));
@@ -279,7 +278,7 @@ namespace ArkX
                 s = p_Node.GetAttribute(p_Name).ToLower();
             }
 
-            return s == "true" || s == "1" ? true : false;
+            return s == "true" || s == "1";
         }
 
         /// <summary>

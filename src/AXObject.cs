@@ -413,8 +413,6 @@ namespace ArkX
 			{
 				foreach (Effect effect in mesh.Effects)
 				{
-					Vector3 lightDirection = new Vector3(0.5f, 0.0f, -1.0f);
-					lightDirection.Normalize();
 					effect.Parameters["xTime"].SetValue(totalSeconds);
 					effect.Parameters["xTint"].SetValue(m_FGColor.ToVector4());
 					effect.Parameters["xWorld"].SetValue(worldMatrix);

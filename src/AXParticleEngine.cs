@@ -50,7 +50,7 @@ namespace ArkX
             AXTextParticle v_Part = new AXTextParticle();
             v_Part.LoadContent();
             v_Part.m_FGColor = p_Color;
-            v_Part.m_Text = p_Text; ;
+            v_Part.m_Text = p_Text;
             v_Part.SetCenter(p_Center);
             v_Part.SetLife(p_Life);
             m_Particles.Add(v_Part);

@@ -12,7 +12,6 @@ namespace ArkX
     using Microsoft.Xna.Framework.Media;
     using Microsoft.Xna.Framework.Storage;
 
-    using ArkX;
 
     public class AXBonus : AXSprite
     {
@@ -635,7 +634,6 @@ namespace ArkX
 
         public void PlaySE(string p_Effect)
         {
-            var hard = true;
             try
             {
                 // If GetCue throws, m_Effect keeps the last cue it held and that one is played
@@ -648,10 +646,7 @@ namespace ArkX
             }
             if (m_Effect != null)
             {
-                if (hard)
-                {
-                    m_Effect.Play();
-                }
+                m_Effect.Play();
             }
         }
         
