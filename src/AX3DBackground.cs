@@ -22,7 +22,7 @@ namespace ArkX {
 			Seconds = Seconds / 1000f;
 
 			//Save the previous target and set a new one
-			RenderTarget2D p_Prev = AXObject.m_GfxMgr.GraphicsDevice.GetRenderTarget ( 0 ) as RenderTarget2D;
+			RenderTarget2D l_Prev = AXObject.m_GfxMgr.GraphicsDevice.GetRenderTarget ( 0 ) as RenderTarget2D;
          AXObject.m_GfxMgr.GraphicsDevice.SetRenderTarget ( 0, m_RenderTarget );
 			AXObject.m_GfxMgr.GraphicsDevice.Clear ( ClearOptions.Target | ClearOptions.DepthBuffer,
 				m_BGColor, 1.0f, 0 );
@@ -67,7 +67,7 @@ namespace ArkX {
 			}
 
 			//Resset the previous target
-			AXObject.m_GfxMgr.GraphicsDevice.SetRenderTarget ( 0, p_Prev );
+			AXObject.m_GfxMgr.GraphicsDevice.SetRenderTarget ( 0, l_Prev );
 
 			//Build the texture
 			m_Texture = m_RenderTarget.GetTexture ( );

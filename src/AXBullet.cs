@@ -61,14 +61,14 @@ namespace ArkX
                 {
                     // A heavier block is pushed slower; weight 0 or below counts as 1 to avoid
                     // dividing by zero.
-                    int BlocSpeed = BlocToDamage.m_Weight;
-                    if (BlocSpeed <= 0)
+                    int BlocWeight = BlocToDamage.m_Weight;
+                    if (BlocWeight <= 0)
                     {
-                        BlocSpeed = 1;
+                        BlocWeight = 1;
                     }
-                    Microsoft.Xna.Framework.Vector2 BlocUp = this.m_SpeedVect;
-                    BlocUp /= BlocSpeed;
-                    BlocToDamage.m_SpeedVect = BlocUp;
+                    Microsoft.Xna.Framework.Vector2 PushSpeed = this.m_SpeedVect;
+                    PushSpeed /= BlocWeight;
+                    BlocToDamage.m_SpeedVect = PushSpeed;
                     BlocToDamage.m_Speed = BlocToDamage.m_SpeedVect.Length();
                 }
                 else

@@ -905,15 +905,15 @@ namespace ArkX
                         l_CornerDist.X = 0;
                     if (l_CornerDist.Y < 0)
                         l_CornerDist.Y = 0;
-                    float X1 = l_CornerDist.Length();
-                    if (X1 <= p_Radius)
+                    float l_Dist = l_CornerDist.Length();
+                    if (l_Dist <= p_Radius)
                     {
                         l_Bloc.m_LastBall = p_Ball;
                         if (p_Ball != null)
                             l_Bloc.m_LastPad = p_Ball.m_OwnerPad;
                         // The damage is delayed by one unit for every 8 of distance, so nearer
                         // bricks break first. A distance of 10 gives a delay of 1.
-                        l_Bloc.DelayDamage(p_Damage, (int)(X1/8));
+                        l_Bloc.DelayDamage(p_Damage, (int)(l_Dist/8));
                     }
                 }
             }

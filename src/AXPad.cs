@@ -238,19 +238,19 @@ namespace ArkX
             p_Ball.m_FGColor = m_Owner.m_Color;
             if (p_Ball.m_IsTaped == true)
                 return true;
-            Vector2 b = p_Ball.GetCenter() - GetCenter();
-            float ss = p_Ball.m_Speed;
+            Vector2 hitOffset = p_Ball.GetCenter() - GetCenter();
+            float ballSpeed = p_Ball.m_Speed;
             // bounce on a Horizontal pad
             if (m_Type == AXPadType.Horizontal)
             {
                 // The offset across the pad is scaled so that the pad's full width maps to about
                 // ±8. Example: a 100-wide pad gives Z/16 = 6.25, so a hit 50 px off-centre adds 8
                 // sideways against a fixed 5 outward.
-                if (b.Y > 0)
-                    b.Y = +5;
+                if (hitOffset.Y > 0)
+                    hitOffset.Y = +5;
                 else
-                    b.Y = -5;
-                b.X = b.X / (m_Position.Z / 16);
+                    hitOffset.Y = -5;
+                hitOffset.X = hitOffset.X / (m_Position.Z / 16);
                 // The normal component is mirrored before the offset is added, so the outward push
                 // of ±5 is added to a velocity that already points away from the pad.
                 p_Ball.m_SpeedVect.Y = -p_Ball.m_SpeedVect.Y;
@@ -258,20 +258,20 @@ namespace ArkX
             // bounce on a Vertical
             else
             {
-                if (b.X > 0)
-                    b.X = +5;
+                if (hitOffset.X > 0)
+                    hitOffset.X = +5;
                 else
-                    b.X = -5;
-                b.Y = b.Y / (m_Position.W / 16);
+                    hitOffset.X = -5;
+                hitOffset.Y = hitOffset.Y / (m_Position.W / 16);
                 p_Ball.m_SpeedVect.X = -p_Ball.m_SpeedVect.X;
 
             }
-            p_Ball.m_SpeedVect += b;
+            p_Ball.m_SpeedVect += hitOffset;
             p_Ball.m_SpeedVect += m_SpeedVect;
             // Normalising then rescaling by the saved speed keeps the ball speed constant whatever
             // the offset and pad motion add. A zero sum would normalise to NaN.
             p_Ball.m_SpeedVect.Normalize();
-            p_Ball.m_SpeedVect *= ss;
+            p_Ball.m_SpeedVect *= ballSpeed;
             // The ball changes hands to the pad's owner, which decides who scores if it reaches a
             // goal zone.
             p_Ball.m_Owner = m_Owner;

@@ -74,16 +74,16 @@ namespace ArkX
         /// <param name="p_Index">index to test</param>        
         public static bool IsConnected(PlayerIndex p_Index)
         {
-            bool b = false;                    
+            bool connected = false;                    
             foreach (SignedInGamer g in Gamer.SignedInGamers)
             {
                 if (g.PlayerIndex == p_Index)
                 {
-                    b = true;
+                    connected = true;
                     break;
                 }
             }      
-            return b;
+            return connected;
         }
 
         public void Update(GameTime p_GT)

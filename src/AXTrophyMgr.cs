@@ -63,10 +63,10 @@ namespace ArkX {
 						m_MsgTimeout = 100;
 					}
 
-					Vector4 p_Target = m_Position;
-					p_Target.X = 500;
+					Vector4 Target = m_Position;
+					Target.X = 500;
 					m_FGColor = new Color ( 0, 0, 0, 0 );
-					this.MoveTo ( p_Target, 20 );
+					this.MoveTo ( Target, 20 );
 					this.FadeTo ( new Color ( 0, 0, 0, 200 ), 20 );
 				} else {
 					m_CurMessage = "";

@@ -205,11 +205,11 @@ namespace ArkX
                 {
                     // Elapsed and m_Duration are both in milliseconds, since LoadContent scales
                     // the configured durations by 1000; a 10-second bonus runs for 10000 ms.
-                    var ellapsed = p_GT.TotalGameTime.TotalMilliseconds - m_RefStart;
-                    if (ellapsed > m_Duration)
+                    var elapsed = p_GT.TotalGameTime.TotalMilliseconds - m_RefStart;
+                    if (elapsed > m_Duration)
                         IsActive = false;
                     else
-                        if (m_Duration - ellapsed < 2500)
+                        if (m_Duration - elapsed < 2500)
                         {
                             m_FGColor = new Color(255, 255, 255, 80);
                         }
@@ -422,21 +422,21 @@ namespace ArkX
             // The left sticks of all four gamepads add together, so any player can move the one
             // shared cursor, and two players pushing opposite ways cancel out. Y is subtracted
             // because the stick's up is positive while screen Y grows downward.
-            var p1state = GamePad.GetState(PlayerIndex.One);
-            m_Position.X += p1state.ThumbSticks.Left.X * AXParams.Params.PadAmplifier;
-            m_Position.Y -= p1state.ThumbSticks.Left.Y * AXParams.Params.PadAmplifier;
+            var padState = GamePad.GetState(PlayerIndex.One);
+            m_Position.X += padState.ThumbSticks.Left.X * AXParams.Params.PadAmplifier;
+            m_Position.Y -= padState.ThumbSticks.Left.Y * AXParams.Params.PadAmplifier;
 
-            p1state = GamePad.GetState(PlayerIndex.Two);
-            m_Position.X += p1state.ThumbSticks.Left.X * AXParams.Params.PadAmplifier;
-            m_Position.Y -= p1state.ThumbSticks.Left.Y * AXParams.Params.PadAmplifier;
+            padState = GamePad.GetState(PlayerIndex.Two);
+            m_Position.X += padState.ThumbSticks.Left.X * AXParams.Params.PadAmplifier;
+            m_Position.Y -= padState.ThumbSticks.Left.Y * AXParams.Params.PadAmplifier;
 
-            p1state = GamePad.GetState(PlayerIndex.Three);
-            m_Position.X += p1state.ThumbSticks.Left.X * AXParams.Params.PadAmplifier;
-            m_Position.Y -= p1state.ThumbSticks.Left.Y * AXParams.Params.PadAmplifier;
+            padState = GamePad.GetState(PlayerIndex.Three);
+            m_Position.X += padState.ThumbSticks.Left.X * AXParams.Params.PadAmplifier;
+            m_Position.Y -= padState.ThumbSticks.Left.Y * AXParams.Params.PadAmplifier;
 
-            p1state = GamePad.GetState(PlayerIndex.Four);
-            m_Position.X += p1state.ThumbSticks.Left.X * AXParams.Params.PadAmplifier;
-            m_Position.Y -= p1state.ThumbSticks.Left.Y * AXParams.Params.PadAmplifier;
+            padState = GamePad.GetState(PlayerIndex.Four);
+            m_Position.X += padState.ThumbSticks.Left.X * AXParams.Params.PadAmplifier;
+            m_Position.Y -= padState.ThumbSticks.Left.Y * AXParams.Params.PadAmplifier;
 
             if (AXController.WhoPressedAButton() != AXControllerType.NoOne)
                 Clicking = true;
