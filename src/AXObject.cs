@@ -634,7 +634,7 @@ namespace ArkX
 			EndDraw();
 			// Text appears only when fully open, so it never overflows the panel while it
 			// animates.
-			if (m_OpenStatus == 3)
+			if (IsOpened())
 			{
 				Vector2 textPos = new Vector2(10, 2);
 				DrawString(m_Title, textPos, Color.White);

@@ -229,7 +229,7 @@ namespace ArkX
 
             // Text is drawn only once the frame has reached open status 3; before that only the
             // level and frame are drawn.
-            if (m_OpenStatus ==  3)
+            if (IsOpened())
             {
                 m_Sprite.Begin();
                 if (AXObject.m_Game.m_Players.Count == 1 && m_Win)
