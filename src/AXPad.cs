@@ -71,7 +71,7 @@ namespace ArkX
                 MaximizePad((-AXParams.Params.SizeSurvivalStep) * m_Level.m_ModifiersCoef);
             if (m_Wizzed)
             {
-                // Jitters the pad by -5 to +4 pixels along its axis while wizzed, and the player
+                // Jitters the pad by -5 to +5 pixels along its axis while wizzed, and the player
                 // gets no control.
                 int tRnd = AXHelper.Rand(0, 10) - 5;
                 if (m_Type == AXPadType.Horizontal)

@@ -216,7 +216,7 @@ namespace ArkX
         {
             foreach (AXTrophy t in m_Data.m_TrophyList)
             {
-                // Compares references, so a trophy counts only if the same instance was added.
+                // Trophies are enum values, so any earlier grant of the same trophy counts.
                 if (t == p_Trophy)
                 {
                     return true;
