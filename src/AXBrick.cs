@@ -284,9 +284,6 @@ namespace ArkX
             if (m_ExplosionDamage <= 0)
                 m_ExplosionDamage = AXParams.Params.ExplosionDamage;
 
-            if (m_Respawn <= 0)
-                m_Respawn = AXObject.m_Level.m_Respawn;
-
             m_Type = (AXBlocType)Enum.Parse(typeof(AXBlocType), p_Node.GetAttribute("type"), true);
             try
             {
