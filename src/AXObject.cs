@@ -254,21 +254,21 @@ namespace ArkX
 		{
 			float smallestDist;
 			float dist;
-			smallestDist = (float)Math.Abs(m_Position.X - (p_Sprite.m_Position.X + p_Sprite.m_Position.Z));
+			smallestDist = Math.Abs(m_Position.X - (p_Sprite.m_Position.X + p_Sprite.m_Position.Z));
 			m_CollideVect = Vector2.UnitX;
-			dist = (float)Math.Abs(m_Position.Y - (p_Sprite.m_Position.Y + p_Sprite.m_Position.W));
+			dist = Math.Abs(m_Position.Y - (p_Sprite.m_Position.Y + p_Sprite.m_Position.W));
 			if (dist < smallestDist)
 			{
 				smallestDist = dist;
 				m_CollideVect = Vector2.UnitY;
 			}
-			dist = (float)Math.Abs(m_Position.X + m_Position.Z - p_Sprite.m_Position.X);
+			dist = Math.Abs(m_Position.X + m_Position.Z - p_Sprite.m_Position.X);
 			if (dist < smallestDist)
 			{
 				smallestDist = dist;
 				m_CollideVect = -Vector2.UnitX;
 			}
-			dist = (float)Math.Abs(m_Position.Y + m_Position.W - p_Sprite.m_Position.Y);
+			dist = Math.Abs(m_Position.Y + m_Position.W - p_Sprite.m_Position.Y);
 			if (dist < smallestDist)
 			{
 				smallestDist = dist;
@@ -352,7 +352,7 @@ namespace ArkX
 				// tick. With n = 20 the first tick gives 0.95, which is still almost the original,
 				// and the last gives 0, which is exactly m_RefColor.
 				morphVal = m_CurColorMorphAge;
-				morphVal /= (float)(m_ColorMorphAge);
+				morphVal /= m_ColorMorphAge;
 				tempCol = Vector4.SmoothStep(m_RefColor.ToVector4(), m_OrgColor.ToVector4(), morphVal);
 				m_FGColor = new Color(tempCol);
 			}
@@ -364,7 +364,7 @@ namespace ArkX
 
 				m_CurPositionMorphAge--;
 				morphVal = m_CurPositionMorphAge;
-				morphVal /= (float)(m_PositionMorphAge);
+				morphVal /= m_PositionMorphAge;
 				// Eases from the current position toward the target, not from m_OrgPosition, so
 				// each tick closes part of the remaining gap. On the last tick morphVal is 0 and
 				// the sprite lands exactly on m_RefPosition.

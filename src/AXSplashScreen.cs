@@ -34,7 +34,7 @@ namespace ArkX
             // 0.5.
             if (m_CurFrame < m_FadeTime)
             {
-                ShadeVal = (float)m_CurFrame;
+                ShadeVal = m_CurFrame;
             }
             else if (m_CurFrame >= m_FadeTime << 1)
             {
@@ -45,7 +45,7 @@ namespace ArkX
             else if(m_CurFrame > m_FadeTime)
             {
                 // We are fading out
-                ShadeVal = ((float)m_FadeTime * 2) - (float)m_CurFrame;
+                ShadeVal = m_FadeTime * 2 - m_CurFrame;
             }
             else
             {
@@ -55,7 +55,7 @@ namespace ArkX
             }
 
             // Turns the frame count into a 0 to 1 brightness factor.
-            ShadeVal /= (float)m_FadeTime;
+            ShadeVal /= m_FadeTime;
 
             ++ m_CurFrame;
 
